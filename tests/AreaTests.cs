@@ -27,7 +27,7 @@ namespace OblaTro.BingYourMaps.Tests {
 		[Fact]
 		public void ShowingAnAreaGivesItsLinkedPlacesAndAnEmptyListWhenItHasNone() {
 			int area = _site.New("Area"), empty = _site.New("Area"), place = _site.New("Place");
-			_site.Edit(place, "BingMapsLocation.LatitudeStr=1" + _site.Ticks(area));
+			_site.Edit(place, Site.Ticks(area));
 
 			var shape = _site.Show(area).Single();
 			Assert.Equal("Parts_BingMapsArea", shape.ShapeType);
@@ -38,7 +38,7 @@ namespace OblaTro.BingYourMaps.Tests {
 		[Fact]
 		public void RemovingAnAreaRemovesItsLinksAndRecord() {
 			int area = _site.New("Area"), place = _site.New("Place");
-			_site.Edit(place, "BingMapsLocation.LatitudeStr=1" + _site.Ticks(area));
+			_site.Edit(place, Site.Ticks(area));
 
 			_site.Remove(area);
 

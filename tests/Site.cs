@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Web;
 using Autofac;
 using OblaTro.BingYourMaps.Models;
@@ -20,50 +22,33 @@ namespace OblaTro.BingYourMaps.Tests {
 			Host.ContentDefinitionManager.DefineType("Place", "BingMapsLocationPart");
 		}
 
-		public T Request<T>(Func<ILifetimeScope, T> work) {
+		public T Request<T>(Func<IContentManager, ILifetimeScope, T> work) {
 			using (var request = Host.BeginRequest())
-				return work(request);
+				return work(request.Resolve<IContentManager>(), request);
 		}
 
-		public int New(string contentType) {
-			return Request(r => {
-				var contentManager = r.Resolve<IContentManager>();
-				var item = contentManager.New(contentType);
-				contentManager.Create(item);
-				return item.Id;
-			});
-		}
+		public int New(string contentType) => Request((cm, r) => { var item = cm.New(contentType); cm.Create(item); return item.Id; });
+		public List<dynamic> Show(int id) => Request((cm, r) => cm.BuildDisplay(cm.Get(id)));
+		public void Remove(int id) => Request((cm, r) => { cm.Remove(cm.Get(id)); return id; });
+		public IRepository<T> Table<T>() => Request((cm, r) => r.Resolve<IRepository<T>>());
 
 		// The editor's model, after posting the form when one is given.
-		public dynamic Edit(int id, string form = null) {
-			return Request(r => {
-				var contentManager = r.Resolve<IContentManager>();
-				var item = contentManager.Get(id);
-				var shapes = form == null ? contentManager.BuildEditor(item) : contentManager.UpdateEditor(item, new Updater { Form = HttpUtility.ParseQueryString(form) });
-				return shapes.Single().Model;
-			});
-		}
+		public dynamic Edit(int id, string form = null) => Request((cm, r) => (form == null ? cm.BuildEditor(cm.Get(id))
+			: cm.UpdateEditor(cm.Get(id), new Updater { Form = HttpUtility.ParseQueryString(form) })).Single().Model);
 
-		public List<dynamic> Show(int id) {
-			return Request(r => r.Resolve<IContentManager>().BuildDisplay(r.Resolve<IContentManager>().Get(id)));
-		}
+		// Posted fields of the location editor that tick the given areas.
+		public static string Ticks(params int[] areaIds) => string.Join("&", areaIds.Select((id, i) =>
+			"BingMapsLocation.BingMapAreas[" + i + "].PartId=" + id + "&BingMapsLocation.BingMapAreas[" + i + "].IsMapped=true"));
 
-		public void Remove(int id) {
-			Request(r => {
-				var contentManager = r.Resolve<IContentManager>();
-				contentManager.Remove(contentManager.Get(id));
-				return id;
-			});
-		}
-
-		// A record table, the same for the whole run.
-		public IRepository<T> Table<T>() {
-			return Request(r => r.Resolve<IRepository<T>>());
-		}
-
-		// Posted fields that tick the given areas in the location editor.
-		public string Ticks(params int[] areaIds) {
-			return string.Concat(areaIds.Select((id, i) => "&BingMapsLocation.BingMapAreas[" + i + "].PartId=" + id + "&BingMapsLocation.BingMapAreas[" + i + "].IsMapped=true"));
+		public static void InCulture(string name, Action work) {
+			var culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo(name);
+			try {
+				work();
+			}
+			finally {
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 	}
 }

@@ -291,9 +291,8 @@ namespace OblaTro.BingYourMaps.Services
 
         public void RemoveMappingsForBingMapsLocation(BingMapsLocationPart locationPart)
         {
-            // Despite naming areaPart, this message is raised for a null location part.
             if (locationPart == null)
-                throw new ArgumentException("areaPart cannot be null");
+                throw new ArgumentException("locationPart cannot be null");
 
             try
             {
