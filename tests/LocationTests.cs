@@ -27,12 +27,13 @@ namespace OblaTro.BingYourMaps.Tests {
 		}
 
 		[Fact]
-		public void TheEditorPostUnderACommaCultureKeepsTheCoordinatesAndReplacesTheAreaLinks() {
-			int first = _site.New("Area"), second = _site.New("Area"), place = _site.New("Place");
+		public void TheEditorPostUnderACommaCultureKeepsTheCoordinatesAndReplacesTheAreaLinksSkippingARemovedArea() {
+			int first = _site.New("Area"), second = _site.New("Area"), gone = _site.New("Area"), place = _site.New("Place");
 			_site.Edit(place, Site.Ticks(first));
+			_site.Remove(gone);
 
 			Site.InCulture("de-DE", () => {
-				_site.Edit(place, "BingMapsLocation.FriendlyName=Dam&BingMapsLocation.LatitudeStr=52.375&BingMapsLocation.LongitudeStr=-4.5&" + Site.Ticks(second));
+				_site.Edit(place, "BingMapsLocation.FriendlyName=Dam&BingMapsLocation.LatitudeStr=52.375&BingMapsLocation.LongitudeStr=-4.5&" + Site.Ticks(gone, second));
 
 				EditBingMapsLocationViewModel model = _site.Edit(place);
 				Assert.Equal(new[] { "Dam", "52.375", "-4.5" }, new[] { model.FriendlyName, model.LatitudeStr, model.LongitudeStr });

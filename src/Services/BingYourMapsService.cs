@@ -203,19 +203,18 @@ namespace OblaTro.BingYourMaps.Services
                 {
                     IEnumerable<int> mappedAreaIds = viewModel.BingMapAreas.Where(vmArea => vmArea.IsMapped).Select(vmArea => vmArea.PartId);
 
+                    // The ticked areas are resolved before the old links go; an area removed meanwhile is skipped.
+                    var mappedAreas = mappedAreaIds.Select(GetBingMapsAreaByPartId).Where(area => area != null).ToList();
+
                     _recordMappingsRepository.Fetch(mapping => mapping.BingMapsLocationRecord == locationPart.Record)
                         .ToList() // Immediate materialization is important to avoid lazy deletion of records.
                         .ForEach(record => _recordMappingsRepository.Delete(record));
 
-                    // Each id is resolved with GetBingMapsAreaByPartId, which returns null for an
-                    // unknown id; reading .Record on that null throws a NullReferenceException,
-                    // which the OrchardException catch below does not take, after the old links
-                    // are already deleted.
-                    mappedAreaIds.ToList().ForEach(mappedAreaId =>
+                    mappedAreas.ForEach(mappedArea =>
                         _recordMappingsRepository.Create(new BingMapsLocationAreaMappingRecord()
                         {
                             BingMapsLocationRecord = locationPart.Record,
-                            BingMapsAreaRecord = GetBingMapsAreaByPartId(mappedAreaId).Record
+                            BingMapsAreaRecord = mappedArea.Record
                         }));
                 }
                 catch (OrchardException exc)
