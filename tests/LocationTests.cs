@@ -48,7 +48,7 @@ namespace OblaTro.BingYourMaps.Tests {
 
 			var shape = _site.Show(place).Single();
 			Assert.Equal(new object[] { "Parts_BingMapsLocation", "Dam", 52.5f, 250, "a", "red.png", "/Media/Default/mapicons/" },
-				new object[] { shape.ShapeType, shape.FriendlyName, shape.Latitude, shape.MapHeight, shape.MapType, shape.PinIcon, shape.PinIconsFoler });
+				new object[] { shape.ShapeType, shape.FriendlyName, shape.Latitude, shape.MapHeight, shape.MapType, shape.PinIcon, shape.PinIconsFolder });
 			_site.Edit(place, "BingMapsLocation.HideMap=true&BingMapsLocation.HideMap=false");
 			Assert.Empty(_site.Show(place));
 		}

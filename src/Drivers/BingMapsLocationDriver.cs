@@ -53,7 +53,7 @@ namespace OblaTro.BingYourMaps.Drivers
                 ContentShape("Parts_BingMapsLocation",
                              () => shapeHelper.Parts_BingMapsLocation(FriendlyName: locationPart.FriendlyName, Latitude: locationPart.Latitude,
                                  Longitude: locationPart.Longitude, MapHeight: locationPart.MapHeight, MapWidth: locationPart.MapWidth,
-                                 MapType: locationPart.MapType, MapZoom: locationPart.MapZoom, PinIcon: locationPart.PinIcon, PinIconsFoler: GetIconsFolder()));
+                                 MapType: locationPart.MapType, MapZoom: locationPart.MapZoom, PinIcon: locationPart.PinIcon, PinIconsFolder: GetIconsFolder()));
         }
 
         protected override DriverResult Editor(BingMapsLocationPart locationPart, dynamic shapeHelper)
