@@ -70,20 +70,20 @@ namespace OblaTro.BingYourMaps.Drivers
             var result = updater.TryUpdateModel(locationPart, this.Prefix, null, null);
 
             //update location and area mapings
-            var eblvm = new EditBingMapsLocationViewModel();
+            var viewModel = new EditBingMapsLocationViewModel();
             // Binds the same posted fields a second time into the view model to get the
             // coordinates and area selections; this overwrites the result of the first binding.
-            result = updater.TryUpdateModel(eblvm, this.Prefix, null, null);
+            result = updater.TryUpdateModel(viewModel, this.Prefix, null, null);
 
             // Coordinates come from the view model, replacing whatever the first binding put on
             // the part.
-            locationPart.Latitude = eblvm.Latitude;
-            locationPart.Longitude = eblvm.Longitude;
+            locationPart.Latitude = viewModel.Latitude;
+            locationPart.Longitude = viewModel.Longitude;
 
             //update mapping if item already exists
             if (locationPart.ContentItem.Id != 0)
             {
-                _bingYourMapsService.UpdateBingMapAreas(locationPart, eblvm);
+                _bingYourMapsService.UpdateBingMapAreas(locationPart, viewModel);
             }
 
 			return Editor(locationPart, shapeHelper);

@@ -32,7 +32,7 @@ namespace OblaTro.BingYourMaps.Services
 
         public SelectList CreateMapTypeList(string mapType)
         {
-            var _dict = new Dictionary<string, string>
+            var mapTypes = new Dictionary<string, string>
             {
                 { "Auto", "auto" },
                 { "Aerial", "a" },
@@ -41,7 +41,7 @@ namespace OblaTro.BingYourMaps.Services
             };
             // Keys are shown as the option text and values are submitted; the option whose value
             // equals mapType is preselected, and "r" matches DefaultMapType.
-            return new SelectList(_dict, "Value", "Key", mapType);
+            return new SelectList(mapTypes, "Value", "Key", mapType);
         }
 
         public string GetTitle(IContent content, string defaultText)
