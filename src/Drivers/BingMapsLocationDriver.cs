@@ -67,13 +67,13 @@ namespace OblaTro.BingYourMaps.Drivers
         protected override DriverResult Editor(BingMapsLocationPart locationPart, IUpdateModel updater, dynamic shapeHelper)
         {
             //update BingMapsLocation-Part directly from formdata
-            var result = updater.TryUpdateModel(locationPart, this.Prefix, null, null);
+            updater.TryUpdateModel(locationPart, this.Prefix, null, null);
 
             //update location and area mapings
             var viewModel = new EditBingMapsLocationViewModel();
             // Binds the same posted fields a second time into the view model to get the
-            // coordinates and area selections; this overwrites the result of the first binding.
-            result = updater.TryUpdateModel(viewModel, this.Prefix, null, null);
+            // coordinates and area selections.
+            updater.TryUpdateModel(viewModel, this.Prefix, null, null);
 
             // Coordinates come from the view model, replacing whatever the first binding put on
             // the part.
