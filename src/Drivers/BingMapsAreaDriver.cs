@@ -33,7 +33,7 @@ namespace OblaTro.BingYourMaps.Drivers
                                 () => shapeHelper.Parts_BingMapsArea(FriendlyName: areaPart.FriendlyName, CenterLatitude: areaPart.CenterLatitude,
                                     CenterLongitude: areaPart.CenterLongitude, MapHeight: areaPart.MapHeight, MapWidth: areaPart.MapWidth,
                                     MapZoom: areaPart.MapZoom, MapType: areaPart.MapType, BingMapsLocations: areaPart.BingMapsLocations,
-                                    PinIconsFolder: _mediaService.GetPublicUrl("mapicons/")));
+                                    PinIconsFolder: _mediaService.GetPublicUrl(BingYourMapsService.MAPICONS_MEDIA_FOLDER + "/")));
         }
 
         protected override DriverResult Editor(BingMapsAreaPart areaPart, dynamic shapeHelper)

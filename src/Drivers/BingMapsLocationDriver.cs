@@ -127,10 +127,10 @@ namespace OblaTro.BingYourMaps.Drivers
         /// </summary>
         private IEnumerable<string> GetPossiblePinIcons()
         {
-            var pinIconsDirectory = _mediaService.GetMediaFolders(".").Where(f => f.Name.Equals("mapicons", StringComparison.OrdinalIgnoreCase));
+            var pinIconsDirectory = _mediaService.GetMediaFolders(".").Where(f => f.Name.Equals(BingYourMapsService.MAPICONS_MEDIA_FOLDER, StringComparison.OrdinalIgnoreCase));
             if (pinIconsDirectory.Any())
             {
-                return new List<string>(_mediaService.GetMediaFiles("mapicons").Select(f => f.Name));
+                return new List<string>(_mediaService.GetMediaFiles(BingYourMapsService.MAPICONS_MEDIA_FOLDER).Select(f => f.Name));
             }
             else
             {
@@ -144,7 +144,7 @@ namespace OblaTro.BingYourMaps.Drivers
         /// </summary>
         private string GetIconsFolder()
         {
-            return _mediaService.GetPublicUrl("mapicons/");
+            return _mediaService.GetPublicUrl(BingYourMapsService.MAPICONS_MEDIA_FOLDER + "/");
         }
     }
 }
